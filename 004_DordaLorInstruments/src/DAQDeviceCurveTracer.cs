@@ -6,6 +6,8 @@ using System.Xml.Serialization;
 using log4net;
 using log4net.Config;
 using DordaLor.IV;
+using System.Linq;
+using NationalInstruments.DAQmx;
 
 namespace DordaLor.Instruments
 {
@@ -15,6 +17,7 @@ namespace DordaLor.Instruments
         private double[] output;
         private int samplesNumeric;
         private SweepSetupParameters m_SweepSetupParameters;
+        private Task inputTask, outputTask;
 
         /// <summary>
         /// Setup parameters
@@ -134,10 +137,18 @@ namespace DordaLor.Instruments
             return true;
         }
 
+        /// <summary>
+        /// True when the device that DaqParameters.Device names, or else every device that the
+        /// channels name, is present.
+        /// </summary>
         public override bool Initialize(IInstrumentParameters parameters)
         {
-            bool status = true;
-            return status;
+            DaqParameters daqParameters = parameters as DaqParameters;
+            IEnumerable<string> devices = daqParameters != null && daqParameters.Device != null
+                ? new[] { daqParameters.Device }
+                : new[] { ConfigurationParameters.SweepChannel, ConfigurationParameters.VoltageChannel, ConfigurationParameters.CurrentChannel, ConfigurationParameters.ShutterLine }
+                    .Select(channel => (channel ?? "").TrimStart('/').Split('/')[0]);
+            return devices.All(device => DaqSystem.Local.Devices.Contains(device, StringComparer.OrdinalIgnoreCase));
         }
 
         public bool isAvailable
@@ -180,7 +191,13 @@ namespace DordaLor.Instruments
         /// <returns></returns>
         public bool SetupMeasurement(SweepSetupParameters SweepSetupParameters)
         {
-            return false;
+            if (!isAvailable)
+                return false;
+            m_SweepSetupParameters = SweepSetupParameters;
+            output = GenerateSweep(SweepSetupParameters);
+            samplesNumeric = output.Length;
+            inputCallback = new AsyncCallback(InputRead);
+            return true;
         }
 
         /// <summary>
@@ -213,7 +230,57 @@ namespace DordaLor.Instruments
         /// </summary>
         public void PerformSweep()
         {
+            if (m_SweepSetupParameters.UseShutter)
+                OpenShutter();
+            AnalogMultiChannelReader reader = StartTasks(output);
+            reader.BeginReadMultiSample(samplesNumeric, inputCallback, reader);
+        }
 
+        /// <summary>
+        /// Writes the samples to SweepChannel and starts it, with VoltageChannel and CurrentChannel
+        /// read at the same rate.
+        /// </summary>
+        private AnalogMultiChannelReader StartTasks(double[] samples)
+        {
+            outputTask = new Task();
+            outputTask.AOChannels.CreateVoltageChannel(ConfigurationParameters.SweepChannel, "", ConfigurationParameters.SweepMin, ConfigurationParameters.SweepMax, AOVoltageUnits.Volts);
+            outputTask.Timing.ConfigureSampleClock("", ConfigurationParameters.SampleRate, SampleClockActiveEdge.Rising, SampleQuantityMode.FiniteSamples, samples.Length);
+            inputTask = new Task();
+            inputTask.AIChannels.CreateVoltageChannel(ConfigurationParameters.VoltageChannel, "", AITerminalConfiguration.Differential, ConfigurationParameters.VoltageMin, ConfigurationParameters.VoltageMax, AIVoltageUnits.Volts);
+            inputTask.AIChannels.CreateVoltageChannel(ConfigurationParameters.CurrentChannel, "", AITerminalConfiguration.Differential, ConfigurationParameters.CurrentMin, ConfigurationParameters.CurrentMax, AIVoltageUnits.Volts);
+            inputTask.Timing.ConfigureSampleClock("", ConfigurationParameters.SampleRate, SampleClockActiveEdge.Rising, SampleQuantityMode.FiniteSamples, samples.Length);
+            new AnalogSingleChannelWriter(outputTask.Stream).WriteMultiSample(false, samples);
+            outputTask.Start();
+            return new AnalogMultiChannelReader(inputTask.Stream);
+        }
+
+        private void StopTasks()
+        {
+            outputTask.Stop();
+            inputTask.Stop();
+            outputTask.Dispose();
+            inputTask.Dispose();
+        }
+
+        /// <summary>
+        /// Voltages and currents of the readings; the current is the shunt voltage over Shunt.
+        /// </summary>
+        private IvCurve DataToCurve(double[,] data)
+        {
+            IvCurve curve = new IvCurve();
+            for (int i = 0; i < data.GetLength(1); i++)
+            {
+                curve.Data.Voltages.Add(data[0, i]);
+                curve.Data.Currents.Add(data[1, i] / ConfigurationParameters.Shunt);
+            }
+            return curve;
+        }
+
+        private IvCurve Measure(double[] samples)
+        {
+            double[,] data = StartTasks(samples).ReadMultiSample(samples.Length);
+            StopTasks();
+            return DataToCurve(data);
         }
 
         /// <summary>
@@ -222,28 +289,54 @@ namespace DordaLor.Instruments
         /// <param name="ar"></param>
         private void InputRead(IAsyncResult ar)
         {
-
+            double[,] data = ((AnalogMultiChannelReader)ar.AsyncState).EndReadMultiSample(ar);
+            StopTasks();
+            if (m_SweepSetupParameters.UseShutter)
+                CloseShutter();
+            if (IvCurveEvent != null)
+                IvCurveEvent(this, new IvCurveEventArgs(DataToCurve(data)));
         }
 
         /// <summary>
-        /// a stub for NI-DAQ system integration
+        /// The product type that the DAQ system reports for the named device, empty when the
+        /// device is not present.
         /// </summary>
         /// <param name="deviceName"></param>
         /// <returns></returns>
         public static string GetDeviceName(string deviceName)
         {
-            return "demo";
+            try
+            {
+                return DaqSystem.Local.LoadDevice(deviceName).ProductType;
+            }
+            catch (DaqException)
+            {
+                return "";
+            }
         }
 
         #region Interface ICurveTracer
+        /// <summary>
+        /// The current measured with the cell held at 0 V.
+        /// </summary>
         public double GetShortCircuitCurrent()
         {
-            return 0.0;
+            return Measure(new double[] { 0.0 }).Data.Currents[0];
         }
 
+        /// <summary>
+        /// Sweeps the cell and gives the voltage at which the measured current crosses zero,
+        /// interpolated between the two readings around it; NaN when it does not cross.
+        /// </summary>
         public double GetOpenVoltage()
         {
-            return 0.6;
+            IvData data = Measure(GenerateSweep(m_SweepSetupParameters ?? ConfigurationParameters.SweepSetupParameters)).Data;
+            for (int i = 1; i < data.Currents.Count; i++)
+            {
+                if (Math.Sign(data.Currents[i]) != Math.Sign(data.Currents[i - 1]))
+                    return data.Voltages[i - 1] - data.Currents[i - 1] * (data.Voltages[i] - data.Voltages[i - 1]) / (data.Currents[i] - data.Currents[i - 1]);
+            }
+            return double.NaN;
         }
 
 
@@ -272,6 +365,11 @@ namespace DordaLor.Instruments
 
         private void DoShutter(bool state)
         {
+            using (Task shutterTask = new Task())
+            {
+                shutterTask.DOChannels.CreateChannel(ConfigurationParameters.ShutterLine, "", ChannelLineGrouping.OneChannelForAllLines);
+                new DigitalSingleChannelWriter(shutterTask.Stream).WriteSingleSampleSingleLine(true, state);
+            }
         }
         #endregion
     }

@@ -4,6 +4,7 @@ using DordaLor.Enumerations;
 using log4net;
 using System.Windows.Forms;
 using System.Timers;
+using NationalInstruments.VisaNS;
 
 namespace DordaLor.Instruments
 {
@@ -16,6 +17,7 @@ namespace DordaLor.Instruments
 
         protected GPIBParameters GpibParameters;
         private bool TimeOut;
+        private MessageBasedSession session;
 
         public GPIBInstrument()
         {
@@ -33,7 +35,7 @@ namespace DordaLor.Instruments
         {
             get
             {
-                return false;
+                return session != null;
             }
         }
 
@@ -72,6 +74,10 @@ namespace DordaLor.Instruments
 
             try
             {
+                if (SessionIsOpen)
+                    session.Dispose();
+                session = (MessageBasedSession)ResourceManager.GetLocalManager().Open(GpibParametersToResourceName(GpibParameters));
+
                 // Marked online before the first query so Query is allowed to talk to the bus; the
                 // last line of this method overwrites it with the real result.
                 isOnline = true;
@@ -123,6 +129,11 @@ namespace DordaLor.Instruments
 
         public override bool Close()
         {
+            if (SessionIsOpen)
+            {
+                session.Dispose();
+                session = null;
+            }
             return true;
         }
 
@@ -133,7 +144,19 @@ namespace DordaLor.Instruments
         /// <returns></returns>
         public string Query(string stringToWrite)
         {
-            return "";
+            if (!isOnline || !SessionIsOpen)
+                return "";
+            try
+            {
+                string reply = session.Query(ReplaceCommonEscapeSequences(stringToWrite)).TrimEnd('\n', '\r');
+                this.WriteLine(InsertCommonEscapeSequences(reply));
+                return reply;
+            }
+            catch (Exception e)
+            {
+                log.Warn(e.Message);
+                return "";
+            }
         }
 
         /// <summary>
@@ -143,7 +166,18 @@ namespace DordaLor.Instruments
         /// <returns></returns>
         public bool WriteInstrument(string stringToWrite)
         {
-            return false;
+            if (!isOnline || !SessionIsOpen)
+                return false;
+            try
+            {
+                session.Write(ReplaceCommonEscapeSequences(stringToWrite));
+                return true;
+            }
+            catch (Exception e)
+            {
+                log.Warn(e.Message);
+                return false;
+            }
         }
 
         /// <summary>
@@ -152,7 +186,19 @@ namespace DordaLor.Instruments
         /// <returns></returns>
         public string ReadInstrument()
         {
-            return "";
+            if (!isOnline || !SessionIsOpen)
+                return "";
+            try
+            {
+                string reply = session.ReadString().TrimEnd('\n', '\r');
+                this.WriteLine(InsertCommonEscapeSequences(reply));
+                return reply;
+            }
+            catch (Exception e)
+            {
+                log.Warn(e.Message);
+                return "";
+            }
         }
 
         /// <summary>
@@ -160,6 +206,28 @@ namespace DordaLor.Instruments
         /// </summary>
         public bool WaitForStatusByte(int timeOut)
         {
+            if (!SessionIsOpen)
+                return false;
+            TimeOut = false;
+            using (System.Timers.Timer timer = new System.Timers.Timer(timeOut))
+            {
+                timer.AutoReset = false;
+                timer.Elapsed += timer_Elapsed;
+                timer.Start();
+                try
+                {
+                    while (!TimeOut)
+                    {
+                        if ((session.ReadStatusByte() & StatusByteFlags.RequestingService) != 0)
+                            return true;
+                        System.Threading.Thread.Sleep(10);
+                    }
+                }
+                catch (Exception e)
+                {
+                    log.Warn(e.Message);
+                }
+            }
             return false;
         }
 

@@ -176,18 +176,74 @@ namespace DordaLor.Instruments
 
         private void SetupVoltageSourcing(SweepSetupParameters SweepSetupParameters)
         {
-
+            ConfigurationParameters.SweepSetupParameters = SweepSetupParameters;
+            SetupSweep("VOLT", "CURR", SweepSetupParameters.StartVoltage, SweepSetupParameters.StopVoltage, SweepSetupParameters.Points);
         }
 
+        /// <summary>
+        /// The current sweep runs between the currents measured at the start and stop voltages, so
+        /// it covers the same part of the curve as a voltage sweep.
+        /// </summary>
         private void SetupCurrentSourcing(SweepSetupParameters SweepSetupParameters)
         {
-
+            ConfigurationParameters.SweepSetupParameters = SweepSetupParameters;
+            double startCurrent = GetCurrentAtVoltage(SweepSetupParameters.StartVoltage);
+            double stopCurrent = GetCurrentAtVoltage(SweepSetupParameters.StopVoltage);
+            SetupSweep("CURR", "VOLT", startCurrent, stopCurrent, SweepSetupParameters.Points);
         }
 
+        private void SetupSweep(string source, string sense, double start, double stop, int points)
+        {
+            bool voltageSource = source == "VOLT";
+            WriteInstrument(CommandList[CommandOptions.GPIB_DEFAULTS]);
+            WriteInstrument(":SYST:BEEP:STAT " + (ConfigurationParameters.UseBeep ? "ON" : "OFF"));
+            WriteInstrument(ConfigurationParameters.ProbeConnection == ConnectionType.four_wire ? CommandList[CommandOptions.REMOTE_SENSE_ON] : CommandList[CommandOptions.REMOTE_SENSE_OFF]);
+            if (ConfigurationParameters.FrontRearConnection == FrontRearConnection.Rear)
+                WriteInstrument(":ROUT:TERM REAR;");
+            else
+                WriteInstrument(":ROUT:TERM FRON;");
+            WriteInstrument(":SOUR:FUNC " + source + ";");
+            WriteInstrument(":SOUR:" + source + ":MODE SWE");
+            WriteInstrument(":SOUR:SWE:SPAC LIN");
+            WriteInstrument(":SOUR:" + source + ":STAR " + start);
+            WriteInstrument(":SOUR:" + source + ":STOP " + stop);
+            WriteInstrument(":SOUR:SWE:POIN " + points);
+            WriteInstrument(":TRIG:COUN " + points);
+            WriteInstrument(":SOUR:DEL " + ConfigurationParameters.SettlingTime);
+            WriteInstrument(":SENS:FUNC \"" + sense + "\";");
+            WriteInstrument(":SENS:" + sense + ":PROT " + (voltageSource ? ConfigurationParameters.MaxCurrent : ConfigurationParameters.MaxVoltage));
+            bool autoSenseRange = voltageSource ? ConfigurationParameters.AutoCurrentRange : ConfigurationParameters.AutoVoltageRange;
+            double senseRange = voltageSource ? ConfigurationParameters.ManualCurrentRange : ConfigurationParameters.ManualVoltageRange;
+            WriteInstrument(":SENS:" + sense + ":RANG" + (autoSenseRange ? ":AUTO ON" : " " + senseRange));
+            bool autoSourceRange = voltageSource ? ConfigurationParameters.AutoVoltageRange : ConfigurationParameters.AutoCurrentRange;
+            double sourceRange = voltageSource ? ConfigurationParameters.ManualVoltageRange : ConfigurationParameters.ManualCurrentRange;
+            WriteInstrument(":SOUR:" + source + ":RANG" + (autoSourceRange ? ":AUTO ON" : " " + sourceRange));
+            // IntegrationTime_166ms is 10 power line cycles.
+            WriteInstrument(":SENS:" + sense + ":NPLC 10");
+            WriteInstrument(":FORM:ELEM VOLT,CURR");
+        }
 
+        /// <summary>
+        /// Runs the sweep set up by SetupMeasurement and raises IvCurveEvent with the curve read.
+        /// </summary>
         public void PerformSweep()
         {
+            SweepSetupParameters sweep = ConfigurationParameters.SweepSetupParameters;
+            if (sweep.UseShutter)
+                OpenShutter();
+            OutputOn();
+            // Service is requested as soon as the readings of the whole sweep are available.
+            WriteInstrument("*SRE 16");
+            WriteInstrument(CommandList[CommandOptions.READ_VALUE]);
+            WaitForStatusByte((int)(sweep.Points * (ConfigurationParameters.SettlingTime + 0.2) * 1000) + 5000);
+            string data = ReadInstrument();
+            OutputOff();
+            if (sweep.UseShutter)
+                CloseShutter();
 
+            IvCurve curve = KeithleyDataToCurve(data);
+            if (IvCurveEvent != null)
+                IvCurveEvent(this, new IvCurveEventArgs(curve));
         }
 
         static IvCurve KeithleyDataToCurve(string data)

@@ -98,7 +98,7 @@ namespace DordaLor.Instruments
             return true;
         }
 
-        private void Configure(bool ShowSetupDialog)
+        public void Configure(bool ShowSetupDialog)
         {
             if (ShowSetupDialog)
             {

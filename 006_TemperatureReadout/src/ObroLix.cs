@@ -65,8 +65,8 @@ namespace TemperatureReadout
                     return null;
                 else
                 {
-                    // With the single reading that MeasureTemperatures returns, only channel index
-                    // 0 yields a value; "channel2" (1) and "ambient" (2) give null here.
+                    // A channel the reading does not hold gives null; without a readout only channel
+                    // index 0 (25.0 °C) has a value, so "channel2" (1) and "ambient" (2) give null.
                     if (temps.Count < activeChannel + 1)
                         return null;
                     else
@@ -159,8 +159,8 @@ namespace TemperatureReadout
                     ComPortName = port;
                     m_ComPort = new SerialPort(ComPortName, BAUDRATE);
                     m_ComPort.Open();
-                    // MeasureTemperatures never returns null, so the first candidate that opens at
-                    // BAUDRATE is accepted.
+                    // MeasureTemperatures gives null unless the port answers with an obroLix
+                    // reading, so only a port with the readout attached is accepted.
                     vals = MeasureTemperatures();
                 }
                 catch (Exception) { }
@@ -198,10 +198,14 @@ namespace TemperatureReadout
         /// </summary>        
         private List<double> MeasureTemperatures()
         {
-            // Always a single 25.0 °C entry at index 0, whatever the port state.
-            List<double> values = new List<double>();
-            values.Add(25.0);
-            return values;
+            // Without an open port there is no readout: a single 25.0 °C entry at index 0.
+            if (!m_ComPort.IsOpen)
+            {
+                List<double> values = new List<double>();
+                values.Add(25.0);
+                return values;
+            }
+            return ProcessString(ReadResponse());
         }
      
         /// <summary>

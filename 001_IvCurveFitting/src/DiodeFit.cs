@@ -49,16 +49,17 @@ namespace IvCurveFitting
             return new[] { iph, iph / Math.Exp(voc / (1.5 * thermalVoltage)), 1.5, rs, rsh };
         }
 
-        // Saturation currents and resistances are fitted by their logarithms, which keeps them
-        // positive and of comparable scale.
+        // Saturation currents are fitted by their logarithms, which keeps them positive and of
+        // comparable scale, and the shunt by its conductance, on which the current depends
+        // linearly.
         private double[] ToFitSpace(double[] p)
         {
-            return new[] { p[Iph], Math.Log(p[I0]), twoDiodes ? Math.Log(p[I02]) : p[N], Math.Log(p[Rs]), Math.Log(p[Rsh]) };
+            return new[] { p[Iph], Math.Log(p[I0]), twoDiodes ? Math.Log(p[I02]) : p[N], p[Rs], 1 / p[Rsh] };
         }
 
         private double[] FromFitSpace(double[] q)
         {
-            return new[] { q[0], Math.Exp(q[1]), twoDiodes ? Math.Exp(q[2]) : q[2], Math.Exp(q[3]), Math.Exp(q[4]) };
+            return new[] { q[0], Math.Exp(q[1]), twoDiodes ? Math.Exp(q[2]) : q[2], q[3], 1 / q[4] };
         }
 
         /// <summary>

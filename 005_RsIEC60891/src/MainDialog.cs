@@ -39,7 +39,7 @@ namespace Rs_IEC60891
 
         private void btnCalculate_Click(object sender, EventArgs e)
         {
-            if (cmbFirst.SelectedItem == null || cmbSecond.SelectedItem == null || cmbFirst.SelectedItem == cmbSecond.SelectedItem)
+            if (cmbFirst.SelectedItem == null || cmbSecond.SelectedItem == null || ((ListObjectItem)cmbFirst.SelectedItem).Value == ((ListObjectItem)cmbSecond.SelectedItem).Value)
             {
                 MessageBox.Show("Please select two different curves");
                 return;

@@ -99,7 +99,13 @@ namespace TracerTests
             using (Rs_IEC60891.MainDialog dialog = new Rs_IEC60891.MainDialog { TracerIvCurveCollection = curves })
             {
                 dialog.Show();
-                Helpers.Controls(dialog).OfType<Button>().Single().PerformClick();
+                Button calculate = Helpers.Controls(dialog).OfType<Button>().Single();
+                ComboBox second = Helpers.Controls(dialog).OfType<ComboBox>().Last();
+                second.SelectedIndex = 0;
+                Assert.Equal(": OK", Helpers.Answer(calculate.PerformClick, "OK").Single());
+                Assert.DoesNotContain(Helpers.Controls(dialog).OfType<System.Windows.Forms.Label>(), l => l.Text.StartsWith("Rs"));
+                second.SelectedIndex = 1;
+                calculate.PerformClick();
                 Assert.Contains(Helpers.Controls(dialog).OfType<System.Windows.Forms.Label>(), l => l.Text.StartsWith("Rs = 0.04") || l.Text.StartsWith("Rs = 0.05"));
             }
         }

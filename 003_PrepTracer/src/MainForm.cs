@@ -148,16 +148,18 @@ namespace PrepTracer {
                 }
             }
             // The flag stays true only when the copy succeeded, and only then is the install
-            // reported. A failed copy adds no message.
+            // reported. A failed copy is told in a message, since the window closes after the
+            // install.
             bool ErrorFlag = true;
             // copy new instance
             try
             {
                 File.Copy(AddinSourcePath+ "\\" + name, AddinDestinationPath+ "\\" + name);
             }
-            catch(Exception)
+            catch(Exception ex)
             {
                 ErrorFlag = false;
+                MessageBox.Show("Cannot install " + name + ": " + ex.Message);
             }
             if (ErrorFlag) 
             {
@@ -212,8 +214,8 @@ namespace PrepTracer {
                 sqlCon.ConnectionString = connectionString;
                 txtStatus.Text          = "Opening database connection...";
                 txtStatus.Refresh();
-                // A missing file makes Open throw SqlCeException, which leads into the fallback
-                // below.
+                // A missing or damaged file makes Open throw SqlCeException, which leads into the
+                // fallback below.
                 sqlCon.Open();
             }
             catch (SqlCeException) {
@@ -221,9 +223,12 @@ namespace PrepTracer {
                 txtStatus.Refresh();
                 //look in program path for db
                 string DordaLorDefaultPath = CreateDordaLorPath("", "", "");
-                // A database left in the DordaLor root folder is copied into the versioned folder and
-                // used as it is, without running the create script.
-                if (File.Exists(DordaLorDefaultPath + DbFileName)) {
+                // A file that is there but does not open is left to the version check, which offers
+                // to reinstall it. A database left in the DordaLor root folder is copied into the
+                // versioned folder and used as it is, without running the create script.
+                if (File.Exists(DatabasePath)) {
+                    txtStatus.Text = "Database cannot be opened...";
+                } else if (File.Exists(DordaLorDefaultPath + DbFileName)) {
                     File.Copy(DordaLorDefaultPath + DbFileName, DatabasePath);
                     txtStatus.Text += "\r\nPreparing old database...";
                     txtStatus.Refresh();
@@ -271,10 +276,10 @@ namespace PrepTracer {
                                     // released it.
                                     sqlCon.Close();
                                     SqlCeEngine engine = new SqlCeEngine(connectionString);
-                                    engine.Dispose();
                                     System.IO.File.Delete(DatabasePath);
                                     txtStatus.Text += "done";
                                     engine.CreateDatabase();
+                                    engine.Dispose();
                                     txtStatus.Refresh();
                                     progressBar.Value = 60;
                                     progressBar.Refresh();
@@ -392,8 +397,8 @@ namespace PrepTracer {
                     }
                 }
             }
-            catch (System.Data.SqlClient.SqlException sqlEx) {
-                MessageBox.Show(sqlEx.Number.ToString() + " " + sqlEx.Message.ToString());
+            catch (SqlCeException sqlEx) {
+                MessageBox.Show(sqlEx.NativeError.ToString() + " " + sqlEx.Message.ToString());
                 return false;
             }
             return true;
@@ -414,9 +419,9 @@ namespace PrepTracer {
                     }
                 }
             }
-            catch (System.Data.SqlClient.SqlException sqlEx) {
+            catch (SqlCeException sqlEx) {
                 if (ShowMessages) {
-                    MessageBox.Show(sqlEx.Number.ToString() + " " + sqlEx.Message.ToString());
+                    MessageBox.Show(sqlEx.NativeError.ToString() + " " + sqlEx.Message.ToString());
                 }
                 return false;
             }

@@ -12,6 +12,13 @@ namespace System.Data.SqlServerCe
     public class SqlCeException : Exception
     {
         public SqlCeException(string message, Exception inner) : base(message, inner) { }
+
+        public SqlCeException(SqliteException inner) : this(inner.Message, inner)
+        {
+            NativeError = (int)inner.ErrorCode;
+        }
+
+        public int NativeError { get; private set; }
     }
 
     public class SqlCeConnection : IDisposable
@@ -36,7 +43,8 @@ namespace System.Data.SqlServerCe
         }
 
         /// <summary>
-        /// Opens the database file; a file that does not exist is not created.
+        /// Opens the database file; a file that does not exist is not created, and one that is not a
+        /// database fails as the engine's own error.
         /// </summary>
         public void Open()
         {
@@ -45,7 +53,15 @@ namespace System.Data.SqlServerCe
                 throw new SqlCeException("The database file cannot be found. [ Data Source = " + path + " ]", null);
             Close();
             Connection = new SqliteConnection("Data Source=" + path);
-            Connection.Open();
+            try
+            {
+                Connection.Open();
+            }
+            catch (SqliteException e)
+            {
+                Close();
+                throw new SqlCeException(e);
+            }
         }
 
         public void Close()
@@ -81,13 +97,19 @@ namespace System.Data.SqlServerCe
         public int ExecuteNonQuery()
         {
             using (SqliteCommand command = Create())
-                return command.ExecuteNonQuery();
+            {
+                try { return command.ExecuteNonQuery(); }
+                catch (SqliteException e) { throw new SqlCeException(e); }
+            }
         }
 
         public object ExecuteScalar()
         {
             using (SqliteCommand command = Create())
-                return command.ExecuteScalar();
+            {
+                try { return command.ExecuteScalar(); }
+                catch (SqliteException e) { throw new SqlCeException(e); }
+            }
         }
 
         private SqliteCommand Create()
@@ -101,6 +123,7 @@ namespace System.Data.SqlServerCe
     public class SqlCeEngine : IDisposable
     {
         private readonly string connectionString;
+        private bool disposed;
 
         public SqlCeEngine(string connectionString)
         {
@@ -108,10 +131,13 @@ namespace System.Data.SqlServerCe
         }
 
         /// <summary>
-        /// Creates an empty database file; an existing file is not overwritten.
+        /// Creates an empty database file; an existing file is not overwritten, and a disposed engine
+        /// creates nothing.
         /// </summary>
         public void CreateDatabase()
         {
+            if (disposed)
+                throw new ObjectDisposedException("SqlCeEngine");
             string path = SqlCeConnection.DataSource(connectionString);
             if (File.Exists(path))
                 throw new SqlCeException("The database file already exists. [ Data Source = " + path + " ]", null);
@@ -120,6 +146,7 @@ namespace System.Data.SqlServerCe
 
         public void Dispose()
         {
+            disposed = true;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace TracerTests
         {
             using (MainForm form = new MainForm { Options = option })
             {
-                Helpers.Answer(() => { form.Show(); Application.DoEvents(); }, answer);
+                Helpers.Answer(() => { form.Show(); Application.DoEvents(); }, answer, "OK");
                 return Helpers.Controls(form).OfType<TextBox>().Single().Text;
             }
         }
@@ -34,6 +34,9 @@ namespace TracerTests
         {
             Assert.EndsWith("version is up to date", Run(ExecutionOptions.ADD));
             Assert.True(File.Exists(database));
+            Assert.EndsWith("version is up to date", Run(ExecutionOptions.ADD));
+            File.WriteAllText(database, "damaged");
+            Assert.EndsWith("Installing new database...done", Run(ExecutionOptions.ADD));
             Assert.EndsWith("version is up to date", Run(ExecutionOptions.ADD));
         }
 

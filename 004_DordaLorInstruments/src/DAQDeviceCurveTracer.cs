@@ -179,6 +179,7 @@ namespace DordaLor.Instruments
                         MessageBox.Show("No DAQ device found in this system");
                     }
                 }
+                deviceDialog.Dispose();
             }
         }
         #endregion
@@ -209,14 +210,12 @@ namespace DordaLor.Instruments
         {
             List<double> sweep = new List<double>();
 
-            // The step divides the range by Points + 1. Example: -0.1 to 0.7 V with 500 points
-            // gives a step of 0.8/501, about 1.6 mV.
-            double deltaV = (SweepSetupParameters.StopVoltage - SweepSetupParameters.StartVoltage) / (SweepSetupParameters.Points + 1);
+            // Points samples from StartVoltage to StopVoltage, both included. Example: -0.1 to 0.7 V
+            // with 501 points gives a step of 0.8/500, 1.6 mV.
+            double deltaV = (SweepSetupParameters.StopVoltage - SweepSetupParameters.StartVoltage) / (SweepSetupParameters.Points - 1);
 
             double V = SweepSetupParameters.StartVoltage;
-            // The loop stops before reaching StopVoltage, so the stop value is never a sample. The
-            // number of samples also depends on floating-point rounding, roughly Points + 1.
-            while (V < SweepSetupParameters.StopVoltage)
+            while (sweep.Count < SweepSetupParameters.Points)
             {
                 sweep.Add(V);
                 V += deltaV;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Threading;
+using System.Globalization;
 using DordaLor.IV;
 using DordaLor.Enumerations;
 
@@ -137,6 +138,7 @@ namespace DordaLor.Instruments
                     // instrument that may be offline.
                     ResetKeithley();
                 }
+                Keithley24xxSetupDialog.Dispose();
             }
             else
             {
@@ -205,19 +207,19 @@ namespace DordaLor.Instruments
             WriteInstrument(":SOUR:FUNC " + source + ";");
             WriteInstrument(":SOUR:" + source + ":MODE SWE");
             WriteInstrument(":SOUR:SWE:SPAC LIN");
-            WriteInstrument(":SOUR:" + source + ":STAR " + start);
-            WriteInstrument(":SOUR:" + source + ":STOP " + stop);
+            WriteInstrument(":SOUR:" + source + ":STAR " + start.ToString(CultureInfo.InvariantCulture));
+            WriteInstrument(":SOUR:" + source + ":STOP " + stop.ToString(CultureInfo.InvariantCulture));
             WriteInstrument(":SOUR:SWE:POIN " + points);
             WriteInstrument(":TRIG:COUN " + points);
-            WriteInstrument(":SOUR:DEL " + ConfigurationParameters.SettlingTime);
+            WriteInstrument(":SOUR:DEL " + ConfigurationParameters.SettlingTime.ToString(CultureInfo.InvariantCulture));
             WriteInstrument(":SENS:FUNC \"" + sense + "\";");
-            WriteInstrument(":SENS:" + sense + ":PROT " + (voltageSource ? ConfigurationParameters.MaxCurrent : ConfigurationParameters.MaxVoltage));
+            WriteInstrument(":SENS:" + sense + ":PROT " + (voltageSource ? ConfigurationParameters.MaxCurrent : ConfigurationParameters.MaxVoltage).ToString(CultureInfo.InvariantCulture));
             bool autoSenseRange = voltageSource ? ConfigurationParameters.AutoCurrentRange : ConfigurationParameters.AutoVoltageRange;
             double senseRange = voltageSource ? ConfigurationParameters.ManualCurrentRange : ConfigurationParameters.ManualVoltageRange;
-            WriteInstrument(":SENS:" + sense + ":RANG" + (autoSenseRange ? ":AUTO ON" : " " + senseRange));
+            WriteInstrument(":SENS:" + sense + ":RANG" + (autoSenseRange ? ":AUTO ON" : " " + senseRange.ToString(CultureInfo.InvariantCulture)));
             bool autoSourceRange = voltageSource ? ConfigurationParameters.AutoVoltageRange : ConfigurationParameters.AutoCurrentRange;
             double sourceRange = voltageSource ? ConfigurationParameters.ManualVoltageRange : ConfigurationParameters.ManualCurrentRange;
-            WriteInstrument(":SOUR:" + source + ":RANG" + (autoSourceRange ? ":AUTO ON" : " " + sourceRange));
+            WriteInstrument(":SOUR:" + source + ":RANG" + (autoSourceRange ? ":AUTO ON" : " " + sourceRange.ToString(CultureInfo.InvariantCulture)));
             // IntegrationTime_166ms is 10 power line cycles.
             WriteInstrument(":SENS:" + sense + ":NPLC 10");
             WriteInstrument(":FORM:ELEM VOLT,CURR");
@@ -260,8 +262,8 @@ namespace DordaLor.Instruments
             for (int i = 0; i < resultatdelar.Length - 1; i = i + 2)
             {
                 measV = 0; measI = 0;
-                Double.TryParse(resultatdelar[i], out measV);
-                Double.TryParse(resultatdelar[i + 1], out measI);
+                Double.TryParse(resultatdelar[i], NumberStyles.Float, CultureInfo.InvariantCulture, out measV);
+                Double.TryParse(resultatdelar[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out measI);
                 voltage.Add(measV);
                 current.Add(measI);
             }
@@ -289,7 +291,7 @@ namespace DordaLor.Instruments
             WriteInstrument(":SOUR:VOLT:MODE FIXED");
             WriteInstrument(":SENS:FUNC \"CURR\";");
             WriteInstrument(":SOUR:VOLT:LEV 0");
-            WriteInstrument(":SENS:CURR:PROT " + ConfigurationParameters.MaxCurrent);
+            WriteInstrument(":SENS:CURR:PROT " + ConfigurationParameters.MaxCurrent.ToString(CultureInfo.InvariantCulture));
             WriteInstrument(":SENS:CURR:RANG:AUTO ON");
             // Restricting the returned elements to current makes the read reply a single number,
             // so it parses directly as a double.
@@ -301,7 +303,7 @@ namespace DordaLor.Instruments
 
             double temp;
 
-            if (!Double.TryParse(returnvalue, out temp))
+            if (!Double.TryParse(returnvalue, NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
 
             return temp;
@@ -323,7 +325,7 @@ namespace DordaLor.Instruments
             WriteInstrument(":SOUR:CURR:MODE FIXED");
             WriteInstrument(":SENS:FUNC \"VOLT\";");
             WriteInstrument(":SOUR:CURR:LEV 0");
-            WriteInstrument(":SENS:VOLT:PROT " + ConfigurationParameters.MaxVoltage);
+            WriteInstrument(":SENS:VOLT:PROT " + ConfigurationParameters.MaxVoltage.ToString(CultureInfo.InvariantCulture));
             WriteInstrument(":SENS:VOLT:RANG:AUTO ON");
             WriteInstrument(":FORM:ELEM VOLT");
             WriteInstrument(CommandList[CommandOptions.OUTPUT_ON]);
@@ -332,7 +334,7 @@ namespace DordaLor.Instruments
 
             double temp;
 
-            if (!Double.TryParse(returnvalue, out temp))
+            if (!Double.TryParse(returnvalue, NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
 
             return temp;
@@ -355,10 +357,8 @@ namespace DordaLor.Instruments
             WriteInstrument(":SOUR:FUNC CURR;");
             WriteInstrument(":SOUR:CURR:MODE FIXED");
             WriteInstrument(":SENS:FUNC \"VOLT\";");
-            // The double is joined using the current culture, so a comma decimal separator would
-            // reach the instrument as is.
-            WriteInstrument(":SOUR:CURR:LEV " + current);
-            WriteInstrument(":SENS:VOLT:PROT " + ConfigurationParameters.MaxVoltage);
+            WriteInstrument(":SOUR:CURR:LEV " + current.ToString(CultureInfo.InvariantCulture));
+            WriteInstrument(":SENS:VOLT:PROT " + ConfigurationParameters.MaxVoltage.ToString(CultureInfo.InvariantCulture));
             WriteInstrument(":SENS:VOLT:RANG:AUTO ON");
             WriteInstrument(":FORM:ELEM VOLT");
             WriteInstrument(CommandList[CommandOptions.OUTPUT_ON]);
@@ -366,22 +366,22 @@ namespace DordaLor.Instruments
             double reading;
             string returnvalue = Query(CommandList[CommandOptions.READ_VALUE]);
 
-            if (!Double.TryParse(returnvalue, out reading))
+            if (!Double.TryParse(returnvalue, NumberStyles.Float, CultureInfo.InvariantCulture, out reading))
                 reading = 0;
             temp += reading;
 
             returnvalue = Query(CommandList[CommandOptions.READ_VALUE]);
-            if (!Double.TryParse(returnvalue, out reading))
+            if (!Double.TryParse(returnvalue, NumberStyles.Float, CultureInfo.InvariantCulture, out reading))
                 reading = 0;
             temp += reading;
 
             returnvalue = Query(CommandList[CommandOptions.READ_VALUE]);
-            if (!Double.TryParse(returnvalue, out reading))
+            if (!Double.TryParse(returnvalue, NumberStyles.Float, CultureInfo.InvariantCulture, out reading))
                 reading = 0;
             temp += reading;
 
             returnvalue = Query(CommandList[CommandOptions.READ_VALUE]);
-            if (!Double.TryParse(returnvalue, out reading))
+            if (!Double.TryParse(returnvalue, NumberStyles.Float, CultureInfo.InvariantCulture, out reading))
                 reading = 0;
             temp += reading;
 
@@ -405,8 +405,8 @@ namespace DordaLor.Instruments
             WriteInstrument(":SOUR:FUNC VOLT;");
             WriteInstrument(":SOUR:VOLT:MODE FIXED");
             WriteInstrument(":SENS:FUNC \"CURR\";");
-            WriteInstrument(":SOUR:VOLT:LEV " + voltage);
-            WriteInstrument(":SENS:CURR:PROT " + ConfigurationParameters.MaxCurrent);
+            WriteInstrument(":SOUR:VOLT:LEV " + voltage.ToString(CultureInfo.InvariantCulture));
+            WriteInstrument(":SENS:CURR:PROT " + ConfigurationParameters.MaxCurrent.ToString(CultureInfo.InvariantCulture));
             WriteInstrument(":SENS:CURR:RANG:AUTO ON");
             WriteInstrument(":FORM:ELEM CURR");
             WriteInstrument(CommandList[CommandOptions.OUTPUT_ON]);
@@ -415,7 +415,7 @@ namespace DordaLor.Instruments
 
             double temp;
 
-            if (!Double.TryParse(returnvalue, out temp))
+            if (!Double.TryParse(returnvalue, NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
 
             return temp;

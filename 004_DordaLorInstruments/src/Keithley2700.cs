@@ -110,6 +110,7 @@ namespace DordaLor.Instruments
                     LoadConfiguration();
                     this.m_IsOnline = Initialize(this.ConfigurationParameters.GPIBParameters);
                 }
+                keithleyDialog.Dispose();
             }
             else
             {
@@ -194,15 +195,16 @@ namespace DordaLor.Instruments
             }
 
             // Sends a single command for the whole list. Example: slot 1, channels 3 and 12 gives
-            // "ROUT:MULT:CLOS (@103,112)".
+            // "ROUT:MULT:CLOS (@103,112)". An empty list has nothing to close and sends nothing.
+            if (channels.Count == 0)
+                return true;
             string commandstring = "ROUT:MULT:CLOS (@";
             foreach (int channel in channels)
             {
                 commandstring += string.Format("{0}{1:00},", Module7705_slot, channel);
             }
 
-            // Removes the trailing comma. With an empty list it removes the "(" instead, producing
-            // "ROUT:MULT:CLOS (@)".
+            // Removes the trailing comma.
             commandstring = commandstring.Remove(commandstring.Length - 1);
 
             commandstring += ")";

@@ -1,6 +1,7 @@
 using DordaLor.Instruments.Properties;
 using DordaLor.IV;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -59,7 +60,7 @@ namespace DordaLor.Instruments
                         if (Splitted_lines.Length == 2)
                         {
                             double voltage, current;
-                            if (Double.TryParse(Splitted_lines[0], out voltage) && Double.TryParse(Splitted_lines[1], out current))
+                            if (Double.TryParse(Splitted_lines[0], NumberStyles.Float, CultureInfo.InvariantCulture, out voltage) && Double.TryParse(Splitted_lines[1], NumberStyles.Float, CultureInfo.InvariantCulture, out current))
                             {
                                 ivdata.Voltages.Add(Convert.ToDouble(voltage));
                                 ivdata.Currents.Add(Convert.ToDouble(current));

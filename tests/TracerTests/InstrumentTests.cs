@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using DordaLor.Instruments;
@@ -48,7 +49,8 @@ namespace TracerTests
         public void Keithley24xxSweepsAndMeasuresTheCell()
         {
             Keithley24xx keithley = new Keithley24xx();
-            IvCurve curve = Sweep(keithley, new SweepSetupParameters { StartVoltage = -0.1, StopVoltage = 0.6, Points = 8, UseShutter = true });
+            SweepSetupParameters sweep = new SweepSetupParameters { StartVoltage = -0.1, StopVoltage = 0.6, Points = 8, UseShutter = true };
+            IvCurve curve = Sweep(keithley, sweep);
             Assert.Equal(new[] { -0.1, 0.0, 0.1, 0.2, 0.3, 0.4, 0.5, 0.6 }, curve.Data.Voltages.Select(v => Math.Round(v, 6)));
             double isc = keithley.GetShortCircuitCurrent(), voc = keithley.GetOpenVoltage();
             Assert.InRange(isc, 0.9, 1.0);
@@ -58,6 +60,17 @@ namespace TracerTests
             Assert.Equal(voc, keithley.GetVoltageAtCurrent(0), 5);
             Assert.True(keithley.isAvailable);
             keithley.Close();
+            // The instrument reads and writes numbers with a point whatever the user's culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Keithley24xx german = new Keithley24xx();
+                Assert.Equal(curve.Data.Voltages, Sweep(german, sweep).Data.Voltages);
+                Assert.Equal(curve.Data.Currents[6], german.GetCurrentAtVoltage(0.5), 5);
+                german.Close();
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]
@@ -113,20 +126,13 @@ namespace TracerTests
         {
             DAQDeviceCurveTracer tracer = new DAQDeviceCurveTracer();
             IvCurve curve = Sweep(tracer, new SweepSetupParameters { StartVoltage = 0.0, StopVoltage = 0.7, Points = 69, UseShutter = true });
-            Assert.Equal(GenerateSweepLength(0.0, 0.7, 69), curve.Data.Voltages.Count);
+            Assert.Equal(69, curve.Data.Voltages.Count);
             Assert.Equal(0.0, curve.Data.Voltages[0], 9);
             Assert.Equal(curve.Data.Currents[0], tracer.GetShortCircuitCurrent(), 9);
             double voc = tracer.GetOpenVoltage();
             int past = curve.Data.Currents.FindIndex(i => i < 0);
             Assert.InRange(voc, curve.Data.Voltages[past - 1], curve.Data.Voltages[past]);
             Assert.Equal("Simulated USB-6211", DAQDeviceCurveTracer.GetDeviceName("Dev1"));
-        }
-
-        private static int GenerateSweepLength(double start, double stop, int points)
-        {
-            int n = 0;
-            for (double v = start; v < stop; v += (stop - start) / (points + 1)) n++;
-            return n;
         }
 
         [Fact]

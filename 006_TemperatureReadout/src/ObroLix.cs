@@ -117,7 +117,7 @@ namespace TemperatureReadout
         /// </summary>        
         private bool AutoInstall()
         {
-            bool autoInstallSucceeded = true;
+            bool autoInstallSucceeded = false;
             Console.WriteLine("Starting autoinstall routine.");
             if (m_ComPort.IsOpen)
                 m_ComPort.Close();
@@ -189,7 +189,7 @@ namespace TemperatureReadout
                 
             }
                      
-            // With no serial ports present the loop never runs, and the result stays true.
+            // With no serial ports present the loop never runs, and the result stays false.
             return autoInstallSucceeded;
         }
 
@@ -244,13 +244,12 @@ namespace TemperatureReadout
                 Console.WriteLine("Wrong format of resultstring: " + response);
                 return null;
             }
-            // -1111 marks a missing value. TryParse writes 0 when parsing fails, so an unparsable
-            // field adds 0.0 instead of being skipped.
+            // -1111 marks a missing value; an unparsable field is missing and is skipped.
             double ch1temp = -1111, ch2temp = -1111, ambtemp = -1111;
 
-            Double.TryParse(words[1], NumberStyles.Number, CultureInfo.GetCultureInfo("en-US"), out ch1temp);
-            Double.TryParse(words[2], NumberStyles.Number, CultureInfo.GetCultureInfo("en-US"), out ch2temp);
-            Double.TryParse(words[3], NumberStyles.Number, CultureInfo.GetCultureInfo("en-US"), out ambtemp);
+            if (!Double.TryParse(words[1], NumberStyles.Number, CultureInfo.GetCultureInfo("en-US"), out ch1temp)) ch1temp = -1111;
+            if (!Double.TryParse(words[2], NumberStyles.Number, CultureInfo.GetCultureInfo("en-US"), out ch2temp)) ch2temp = -1111;
+            if (!Double.TryParse(words[3], NumberStyles.Number, CultureInfo.GetCultureInfo("en-US"), out ambtemp)) ambtemp = -1111;
 
             // The list holds 0 to 3 entries, and index order is channel 1, channel 2, ambient only
             // when all three are present.
@@ -323,13 +322,12 @@ namespace TemperatureReadout
                     Stopwatch stopWatch = new Stopwatch();
                     stopWatch.Start();
                     // Busy-waits for up to 2000 ms for the first incoming byte. When a byte
-                    // arrives, the partial data is dropped and the loop sleeps 500 ms so that the
-                    // following read starts on fresh data.
+                    // arrives, the loop sleeps 500 ms so that the rest of the frame arrives
+                    // behind it.
                     while (stopWatch.ElapsedMilliseconds < 2000)
                     {
                         if (m_ComPort.BytesToRead > 0)
                         {
-                            m_ComPort.DiscardInBuffer();
                             Thread.Sleep(500);
                             break;
                         }
@@ -347,10 +345,10 @@ namespace TemperatureReadout
                         //  Create a new buffer to temporarily store the incoming 
                         //  bytes from com port. 
                         char[] readBuf = new char[m_ComPort.BytesToRead+500];                        
-                        // The buffer is 500 chars larger than the pending byte count, and new
-                        // string(readBuf) keeps the unused slots as '\0' characters at the end.
-                        m_ComPort.Read(readBuf, 0, m_ComPort.BytesToRead);
-                        string tmpString =  new string(readBuf);
+                        // The buffer is 500 chars larger than the pending byte count; only the
+                        // chars read make up the string.
+                        int read = m_ComPort.Read(readBuf, 0, m_ComPort.BytesToRead);
+                        string tmpString =  new string(readBuf, 0, read);
                         ackString = tmpString;                        
                     }
                 }

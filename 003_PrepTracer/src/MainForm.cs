@@ -233,7 +233,12 @@ namespace PrepTracer {
                     txtStatus.Text += "\r\nPreparing old database...";
                     txtStatus.Refresh();
                     sqlCon.ConnectionString = connectionString;
-                    sqlCon.Open();
+                    try {
+                        sqlCon.Open();
+                    }
+                    catch (SqlCeException) {
+                        // A copy that does not open is left to the version check as well.
+                    }
                 } else {
                     // With no file anywhere, an empty database is created and then filled by the
                     // create script.

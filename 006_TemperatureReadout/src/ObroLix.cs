@@ -160,11 +160,12 @@ namespace TemperatureReadout
                     m_ComPort = new SerialPort(ComPortName, BAUDRATE);
                     m_ComPort.Open();
                     // MeasureTemperatures gives null unless the port answers with an obroLix
-                    // reading, so only a port with the readout attached is accepted.
+                    // reading, so only a port with the readout attached and a temperature in its
+                    // reading is accepted.
                     vals = MeasureTemperatures();
                 }
                 catch (Exception) { }
-                if (vals == null)
+                if (vals == null || vals.Count == 0)
                 {
                     Console.WriteLine("Port is not connected to obroLix");
                     try { m_ComPort.Dispose(); }

@@ -47,6 +47,9 @@ namespace TracerTests
             File.Move(database, Path.Combine(dordaLor, "DordaLorDbCe.sdf"));
             Assert.EndsWith("version is up to date", Run(ExecutionOptions.ADD));
             Assert.True(File.Exists(database));
+            File.Delete(database);
+            File.WriteAllText(Path.Combine(dordaLor, "DordaLorDbCe.sdf"), "damaged");
+            Assert.EndsWith("Installing new database...done", Run(ExecutionOptions.ADD));
         }
 
         [Fact]

@@ -65,7 +65,7 @@ namespace TracerTests
         [Fact]
         public void InstallExtensionCopiesTheThreePlugIns()
         {
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "003_PrepTracer", "bin", "Debug", "net48", "PrepTracer.exe");
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "PrepTracer", "bin", "Debug", "net48", "PrepTracer.exe");
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" INSTALLEXTENSION") { UseShellExecute = false };
             start.EnvironmentVariables["XDG_DATA_HOME"] = root;
             using (Process process = Process.Start(start))

@@ -127,9 +127,7 @@ namespace DordaLor.Instruments
 
         public override bool Reset()
         {
-            bool status = true;
-
-            return status;
+            return true;
         }
 
         public override bool Close()

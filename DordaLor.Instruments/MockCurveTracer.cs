@@ -37,8 +37,7 @@ namespace DordaLor.Instruments
             return true;
         }
 
-        public void PerformSweep(
-            )
+        public void PerformSweep()
         {
             StringReader Stream = null;
             IvData ivdata = new IvData();
@@ -62,8 +61,8 @@ namespace DordaLor.Instruments
                             double voltage, current;
                             if (Double.TryParse(Splitted_lines[0], NumberStyles.Float, CultureInfo.InvariantCulture, out voltage) && Double.TryParse(Splitted_lines[1], NumberStyles.Float, CultureInfo.InvariantCulture, out current))
                             {
-                                ivdata.Voltages.Add(Convert.ToDouble(voltage));
-                                ivdata.Currents.Add(Convert.ToDouble(current));
+                                ivdata.Voltages.Add(voltage);
+                                ivdata.Currents.Add(current);
                             }
                         }
                 }
@@ -80,8 +79,7 @@ namespace DordaLor.Instruments
                 DoubleCollection cols = new DoubleCollection();
                 foreach (double cur in ivdata.Currents)
                 {
-                    double entry = (double)cur;
-                    cols.Add(entry + delta);
+                    cols.Add(cur + delta);
                 }
                 ivdata.Currents = cols;
                 Stream.Close();

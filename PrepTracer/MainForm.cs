@@ -191,7 +191,7 @@ namespace PrepTracer {
                 {
                     if ( k.StartsWith( "MSSQL." ) )
                     {
-                        using ( var edition = key.OpenSubKey( k.ToString() + @"\Setup\", false ) )
+                        using ( var edition = key.OpenSubKey( k + @"\Setup\", false ) )
                         {
                             if ( edition != null )
                             {
@@ -249,7 +249,7 @@ namespace PrepTracer {
                     progressBar.Refresh();
                     txtStatus.Text += "\r\nInstalling new database...";
                     txtStatus.Refresh();
-                    rc = RunScript(PrepTracer.Properties.Resources.reradb_create.ToString());
+                    rc = RunScript(PrepTracer.Properties.Resources.reradb_create);
                     txtStatus.Text += "done";
                     txtStatus.Refresh();
                 }
@@ -290,7 +290,7 @@ namespace PrepTracer {
                                     progressBar.Refresh();
                                     txtStatus.Text += "\r\nInstalling new database...";
                                     txtStatus.Refresh();
-                                    rc = RunScript(PrepTracer.Properties.Resources.reradb_create.ToString());
+                                    rc = RunScript(PrepTracer.Properties.Resources.reradb_create);
                                     txtStatus.Text += "done";
                                     txtStatus.Refresh();
                             }
@@ -330,7 +330,7 @@ namespace PrepTracer {
                                                 MessageBoxButtons.YesNo) == DialogResult.Yes) {
                                 txtStatus.Text = "Installing new database...";
                                 txtStatus.Refresh();
-                                rc = RunScript(PrepTracer.Properties.Resources.reradb_create.ToString());
+                                rc = RunScript(PrepTracer.Properties.Resources.reradb_create);
                                 txtStatus.Text += "done";
                                 txtStatus.Refresh();
                             }
@@ -403,7 +403,7 @@ namespace PrepTracer {
                 }
             }
             catch (SqlCeException sqlEx) {
-                MessageBox.Show(sqlEx.NativeError.ToString() + " " + sqlEx.Message.ToString());
+                MessageBox.Show(sqlEx.NativeError.ToString() + " " + sqlEx.Message);
                 return false;
             }
             return true;
@@ -426,7 +426,7 @@ namespace PrepTracer {
             }
             catch (SqlCeException sqlEx) {
                 if (ShowMessages) {
-                    MessageBox.Show(sqlEx.NativeError.ToString() + " " + sqlEx.Message.ToString());
+                    MessageBox.Show(sqlEx.NativeError.ToString() + " " + sqlEx.Message);
                 }
                 return false;
             }
@@ -463,11 +463,11 @@ namespace PrepTracer {
 
             }
             catch (System.Data.SqlClient.SqlException sqlEx) {
-                MessageBox.Show(sqlEx.Number.ToString() + " " + sqlEx.Message.ToString());
+                MessageBox.Show(sqlEx.Number.ToString() + " " + sqlEx.Message);
                 return (int) VersionCheck.Failed;
             }
             catch (Exception ex) {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
                 return (int) VersionCheck.Failed;
             }
 

@@ -234,8 +234,7 @@ namespace TemperatureReadout
             }
             
             // split the string in pieces separated by ;
-            string temp = response;
-            string [] words = temp.Split(';');
+            string [] words = response.Split(';');
 
 
             // At least six ';' fields are required. For example, "#;21.5;22.0;23.1;x;y" gives
@@ -349,8 +348,7 @@ namespace TemperatureReadout
                         // The buffer is 500 chars larger than the pending byte count; only the
                         // chars read make up the string.
                         int read = m_ComPort.Read(readBuf, 0, m_ComPort.BytesToRead);
-                        string tmpString =  new string(readBuf, 0, read);
-                        ackString = tmpString;                        
+                        ackString = new string(readBuf, 0, read);
                     }
                 }
                 catch (Exception e)

@@ -147,10 +147,9 @@ namespace PrepTracer {
                 {
                 }
             }
-            // The flag stays true only when the copy succeeded, and only then is the install
-            // reported. A failed copy is told in a message, since the window closes after the
-            // install.
-            bool ErrorFlag = true;
+            // Only a copy that succeeded is reported as installed. A failed copy is told in a
+            // message, since the window closes after the install.
+            bool CopySucceeded = true;
             // copy new instance
             try
             {
@@ -158,10 +157,10 @@ namespace PrepTracer {
             }
             catch(Exception ex)
             {
-                ErrorFlag = false;
+                CopySucceeded = false;
                 MessageBox.Show("Cannot install " + name + ": " + ex.Message);
             }
-            if (ErrorFlag) 
+            if (CopySucceeded) 
             {
                 txtStatus.Text += "\r\nInstalled " + name + "  ";
                 txtStatus.Refresh();

@@ -15,7 +15,7 @@ namespace DordaLor.Instruments
     {
         private AsyncCallback inputCallback;
         private double[] output;
-        private int samplesNumeric;
+        private int samplesPerChannel;
         private SweepSetupParameters m_SweepSetupParameters;
         private Task inputTask, outputTask;
 
@@ -194,7 +194,7 @@ namespace DordaLor.Instruments
                 return false;
             m_SweepSetupParameters = SweepSetupParameters;
             output = GenerateSweep(SweepSetupParameters);
-            samplesNumeric = output.Length;
+            samplesPerChannel = output.Length;
             inputCallback = new AsyncCallback(InputRead);
             return true;
         }
@@ -230,7 +230,7 @@ namespace DordaLor.Instruments
             if (m_SweepSetupParameters.UseShutter)
                 OpenShutter();
             AnalogMultiChannelReader reader = StartTasks(output);
-            reader.BeginReadMultiSample(samplesNumeric, inputCallback, reader);
+            reader.BeginReadMultiSample(samplesPerChannel, inputCallback, reader);
         }
 
         /// <summary>

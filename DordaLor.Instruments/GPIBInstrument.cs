@@ -16,7 +16,7 @@ namespace DordaLor.Instruments
         private ILog log = LogManager.GetLogger("DordaLor.Instruments.GPIBInstrument");
 
         protected GPIBParameters GpibParameters;
-        private bool TimeOut;
+        private bool TimedOut;
         private MessageBasedSession session;
 
         public GPIBInstrument()
@@ -208,7 +208,7 @@ namespace DordaLor.Instruments
         {
             if (!SessionIsOpen)
                 return false;
-            TimeOut = false;
+            TimedOut = false;
             using (System.Timers.Timer timer = new System.Timers.Timer(timeOut))
             {
                 timer.AutoReset = false;
@@ -216,7 +216,7 @@ namespace DordaLor.Instruments
                 timer.Start();
                 try
                 {
-                    while (!TimeOut)
+                    while (!TimedOut)
                     {
                         if ((session.ReadStatusByte() & StatusByteFlags.RequestingService) != 0)
                             return true;
@@ -233,7 +233,7 @@ namespace DordaLor.Instruments
 
         private void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            TimeOut = true;
+            TimedOut = true;
         }
 
         /// <summary>

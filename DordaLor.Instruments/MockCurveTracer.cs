@@ -39,7 +39,7 @@ namespace DordaLor.Instruments
 
         public void PerformSweep()
         {
-            StringReader Stream = null;
+            StringReader reader = null;
             IvData ivdata = new IvData();
 
             //simulate measurement time
@@ -48,18 +48,18 @@ namespace DordaLor.Instruments
             try
             {
                 string line;
-                Stream = new StringReader(Resources.SiCell);
-                while ((line = Stream.ReadLine()) != null)
+                reader = new StringReader(Resources.SiCell);
+                while ((line = reader.ReadLine()) != null)
                 {
-                    string[] Splitted_lines = line.Split(new char[] { '\t' });
+                    string[] fields = line.Split(new char[] { '\t' });
 
                     // Only lines with exactly two tab-separated fields are used; headers or text
                     // that fail to parse are skipped.
-                    if (Splitted_lines.Length >= 2 && Splitted_lines.Length < 4)
-                        if (Splitted_lines.Length == 2)
+                    if (fields.Length >= 2 && fields.Length < 4)
+                        if (fields.Length == 2)
                         {
                             double voltage, current;
-                            if (Double.TryParse(Splitted_lines[0], NumberStyles.Float, CultureInfo.InvariantCulture, out voltage) && Double.TryParse(Splitted_lines[1], NumberStyles.Float, CultureInfo.InvariantCulture, out current))
+                            if (Double.TryParse(fields[0], NumberStyles.Float, CultureInfo.InvariantCulture, out voltage) && Double.TryParse(fields[1], NumberStyles.Float, CultureInfo.InvariantCulture, out current))
                             {
                                 ivdata.Voltages.Add(voltage);
                                 ivdata.Currents.Add(current);
@@ -82,15 +82,15 @@ namespace DordaLor.Instruments
                     cols.Add(cur + delta);
                 }
                 ivdata.Currents = cols;
-                Stream.Close();
+                reader.Close();
             }
             catch (Exception)
             {
             }
             finally
             {
-                if (Stream != null)
-                    Stream.Close();
+                if (reader != null)
+                    reader.Close();
             }
 
             IvCurve ivCurve = new IvCurve();
